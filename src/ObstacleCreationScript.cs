@@ -371,8 +371,8 @@ public class ObstacleCreationScript : Singleton<ObstacleCreationScript> {
                 // The loop runs while i < numberClouds, comparing an int with a float count that
                 // only holds whole numbers.
                 for(int i = 0; i < numberClouds; i++) {
-                    GameObject obstacle = CreateObstacleGameObject(obstacleType, xSpawnPosition, childWidth, velocity);
-                    obstacle.transform.SetParent(parent.transform, true);
+                    GameObject childObstacle = CreateObstacleGameObject(obstacleType, xSpawnPosition, childWidth, velocity);
+                    childObstacle.transform.SetParent(parent.transform, true);
                     xSpawnPosition += childWidth;
                 }
 

@@ -199,7 +199,7 @@ public class ObstacleGeneratorScript : MonoBehaviour
         else if (setType == ObstacleSetType.ForceMid)
         {
             bool left = Random.Range(0, 2) > 0;
-            ObstacleCreationScript.ObstacleLocation setObstacle = left ? ObstacleCreationScript.ObstacleLocation.RightInnerSource : ObstacleCreationScript.ObstacleLocation.LeftInnerSource;
+            ObstacleCreationScript.ObstacleLocation setObstacle = left ? ObstacleCreationScript.ObstacleLocation.RightEdge : ObstacleCreationScript.ObstacleLocation.LeftEdge;
 
             AddObstacleToSharedParent(ObstacleCreationScript.Instance.CreateObstacle(currentObstacleType, setObstacle, obstacleVelocity));
         }

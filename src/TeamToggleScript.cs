@@ -24,6 +24,6 @@ public class TeamToggleScript : MonoBehaviour
     private void ToggleValueChanged(Toggle changedToggle)
     {
         toggleText.text = Translator.LocalizeKey(toggle.isOn ? "teamCouples" : "teamSingles");
-        Singleton<GameManager>.Instance.SetTeam(toggle.isOn ? GameManager.Team.TEAM_COUPLES : GameManager.Team.TEAM_SINGLES);
+        Singleton<GameManager>.Instance.SetTeam(toggle.isOn ? GameManager.Team.Couples : GameManager.Team.Singles);
     }
 }
