@@ -11,7 +11,7 @@ using UnityEngine;
 /// </summary>
 public static class EncryptedPlayerPrefs
 {
-    private static readonly byte[] secret = Encoding.UTF8.GetBytes("A Broken Heart: saved settings");
+    private static readonly byte[] secret = Encoding.UTF8.GetBytes("Saved settings of the game");
 
     public static bool HasKey(string key)
     {

@@ -266,6 +266,7 @@ public class GameManager : Singleton<GameManager>
 		// the menu is shown.
 		gameover = true;
 		Delegates.Instance.ScreenSelectListeners (Delegates.ScreenType.HOME);
+		Delegates.Instance.PopUpListeners (Delegates.PopUpType.NONE);
 	}
 
 	// record when players hit positions

@@ -20,7 +20,7 @@ public static class Translator
         { "maxWithoutAdsRemoved", "(the most without removing ads)" },
         { "onlyAfterGame", "(only after a game ends)" },
         { "scoreIntro", "We scored " },
-        { "scoreOutro", " together in A Broken Heart! Can you beat that?" },
+        { "scoreOutro", " together! Can you beat that?" },
         { "teamCouples", "Team Couples" },
         { "teamSingles", "Team Singles" }
     };

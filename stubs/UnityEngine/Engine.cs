@@ -244,6 +244,7 @@ namespace UnityEngine
                 if (o is GameObject g) { g.prefab = false; objects.Add(g); }
                 else { comps.Add((Component)o); if (o is MonoBehaviour m) m.engAwake = m.engOn = m.engStarted = false; }
             var copy = (GameObject)map[src];
+            copy.name += "(Clone)";
             Transform t = copy.transform;
             t.par = null;
             if (position.HasValue) { t.localPosition = position.Value; t.rotation = rotation.Value; }

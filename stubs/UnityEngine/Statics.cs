@@ -87,7 +87,7 @@ namespace UnityEngine
             {
                 string p = Environment.GetEnvironmentVariable("PERSISTENT_DATA_PATH");
                 return string.IsNullOrEmpty(p)
-                    ? Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".a-broken-heart") : p;
+                    ? Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".heart-halves") : p;
             }
         }
 
