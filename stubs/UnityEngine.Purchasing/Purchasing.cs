@@ -1,6 +1,7 @@
 // Stand-in for Unity IAP, Unity's store (no store or billing here): initialising succeeds with the
-// products declared, and the store answers unpaid: nothing is owned. Only a test's own StoreStandIn.MarkBought(id) makes a product owned; on initialising,
-// each owned product declared is handed to the listener's ProcessPurchase, as a store restores it.
+// products declared, and the store answers unpaid: nothing is owned. Only a test's own
+// StoreStandIn.MarkBought(id) makes a product owned; on initialising, each owned product declared
+// is handed to the listener's ProcessPurchase, as a store restores it.
 using System.Collections.Generic;
 using System.Linq;
 
@@ -60,7 +61,6 @@ namespace UnityEngine.Purchasing
     {
         public Product[] all { get; }
         internal ProductCollection(Product[] all) { this.all = all; }
-        public Product WithID(string id) { return all.FirstOrDefault(p => p.definition.id == id); }
     }
 
     public class PurchaseEventArgs
