@@ -1,7 +1,6 @@
 // Stand-in for Google Play Games (no Google service here): signing in succeeds on a later frame;
 // leaderboards live in memory for this run (until Engine.Shutdown), each keeping the best score
-// reported to it;
-// showing a leaderboard prints which board and time span would be shown.
+// reported to it; showing a leaderboard prints which board and time span would be shown.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
