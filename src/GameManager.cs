@@ -260,6 +260,10 @@ public class GameManager : Singleton<GameManager>
 
 	// return the game to menu state
 	public void ReturnToMenu() {
+		// A pause under way ends here, so the next game is not frozen.
+		if (paused) {
+			Pause ();
+		}
 		Restart ();
 		inMenu = true;
 		// Restart has just cleared gameover, so it is set again here to stop Update scoring while
