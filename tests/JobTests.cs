@@ -90,8 +90,8 @@ public class JobTests
     public void PauseFreezesTheGameMenuAndBackReturnHomeAndBackAtHomeQuits()
     {
         string[] shows = Shows(new Player().Run(Then(IntoGame, "wait 2", "click Pause", "show", "wait 2", "show",
-            "click Pause", "wait 0.5", "show", "click Menu", "wait 1", "show",
-            "click Play", "wait 1", "key Escape", "wait 1", "show", "key Escape", "show")));
+            "click Pause", "wait 0.5", "show", "click Pause", "click Menu", "wait 1", "show",
+            "click Play", "wait 3", "show", "key Escape", "wait 1", "show", "key Escape", "show")));
         Assert.Contains("Time scale: 0.00\n", shows[1]);
         Assert.Contains("Obstacle Dark Cloud", shows[1]);
         // Nothing moves while paused
@@ -99,9 +99,13 @@ public class JobTests
         Assert.DoesNotContain("Time scale", shows[3]);
         Assert.Contains("Text Score: \"0.2\"", shows[3]);
         Assert.StartsWith("Home\n", shows[4]);
-        Assert.StartsWith("Home\n", shows[5]);
+        // Menu ended the pause: the next game runs.
+        Assert.DoesNotContain("Time scale", shows[5]);
+        Assert.Contains("Text Score: \"0.4\"", shows[5]);
+        Assert.Contains("Obstacle Dark Cloud", shows[5]);
+        Assert.StartsWith("Home\n", shows[6]);
         // Back on the home screen ends the start: the last `show` prints nothing.
-        Assert.Equal(6, shows.Length);
+        Assert.Equal(7, shows.Length);
     }
 
     [Fact]
