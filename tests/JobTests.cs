@@ -6,7 +6,6 @@ using System.IO;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.Purchasing;
-using UnityEngine.SocialPlatforms;
 using Xunit;
 
 public class JobTests
@@ -139,6 +138,22 @@ public class JobTests
     }
 
     [Fact]
+    public void LeaderboardsKeepTheBestFromStartToStartAndGiveItAtSignIn()
+    {
+        Player player = new Player { seed = 7 };
+        // Seed 7: a game where nobody moves scores 0.4.
+        player.Run("click Play", "tap left", "tap right", "wait 1", "click Start", "wait 6");
+        // A fresh install signed in to the same account gets the best from the board.
+        File.Delete(Path.Combine(player.dataPath, "PlayerPrefs.json"));
+        player.Run("wait 1");
+        // This game scores only 0.2.
+        string output = player.Run(Then(new[] { "click Play", "tap left", "tap right", "wait 1", "click Start", "wait 0.3" },
+            Then(Repeat(4, "tap left", "wait 0.5"), "wait 6", "show")));
+        Assert.Contains("Text Final Score: \"0.2\"", output);
+        Assert.Contains("Text Best Score: \"High Score: 0.4\"", output);
+    }
+
+    [Fact]
     public void AdsShowTheBannerOnlyInPlayAndAnInterstitialAfterAGameOnceTheIntervalPassed()
     {
         // Seed 1: the games score 0.4, 0.9 (best scores), 0.6 and 0.5.
@@ -254,39 +269,6 @@ public class JobTests
             Assert.StartsWith("Game\n", shows[2]);
             Assert.Contains("Banner: height 0.00\n", shows[2]);
             Assert.DoesNotContain("Banner ad", paid);
-        }
-
-        // This player's best on a board, in tenths of a second.
-        static long Best(string board)
-        {
-            ILeaderboard leaderboard = Social.CreateLeaderboard();
-            leaderboard.id = board;
-            leaderboard.LoadScores(success => { });
-            return leaderboard.localUserScore?.value ?? -1;
-        }
-
-        [Fact]
-        public void LeaderboardsGiveTheBestScoreAtSignInAndGetEachNewScore()
-        {
-            Player player = new Player();
-            InProcess.Scene(() =>
-            {
-                // The board already holds 12.3 when the game signs in.
-                Social.ReportScore(123, "YOUR_OVERALL_LEADERBOARD_ID", null);
-                InProcess.Frames(0.1f);
-                // What the end of a 20-second game tells
-                Delegates.Instance.NewScoreListeners(20);
-                Assert.Equal(200, Best("YOUR_OVERALL_LEADERBOARD_ID"));
-                Assert.Equal(200, Best("YOUR_SINGLES_LEADERBOARD_ID"));
-                // Achievements are kept in a static table: leave them unearned for the next scene in this process.
-                foreach (Achievement achievement in Achievements.allAchievements)
-                {
-                    achievement.SetReceived(false);
-                }
-                File.Copy(Path.Combine(Application.persistentDataPath, "PlayerPrefs.json"), Path.Combine(player.dataPath, "PlayerPrefs.json"));
-            });
-            // The best from the board is the saved best.
-            Assert.Contains("Text Best Score: \"High Score: 12.3\"", player.Run(Then(IntoGame, "wait 6", "show")));
         }
     }
 }

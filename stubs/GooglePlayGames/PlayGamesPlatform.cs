@@ -1,8 +1,10 @@
 // Stand-in for Google Play Games (no Google service here): signing in succeeds on a later frame;
-// leaderboards live in memory for this run (until Engine.Shutdown), each keeping the best score
-// reported to it; showing a leaderboard prints which board and time span would be shown.
+// leaderboards are kept in PlayGames.json under persistentDataPath from one start to the next,
+// each keeping the best score reported to it; showing a leaderboard prints which board and time
+// span would be shown.
 using System;
 using System.Collections.Generic;
+using System.IO;
 using UnityEngine;
 using UnityEngine.SocialPlatforms;
 
@@ -45,6 +47,7 @@ namespace GooglePlayGames
             if (!bestScores.TryGetValue(board, out best) || score > best)
             {
                 bestScores[board] = score;
+                PlayGamesState.Current.SaveBestScores();
             }
             callback?.Invoke(true);
         }
@@ -62,7 +65,7 @@ namespace GooglePlayGames
 
         public ILeaderboard CreateLeaderboard() { return new PlayGamesLeaderboard(); }
 
-        // The board's scores become this player's best score on it, if any was reported this run.
+        // The board's scores become this player's best score on it, if any was ever reported.
         public void LoadScores(ILeaderboard board, Action<bool> callback)
         {
             long best;
@@ -103,8 +106,9 @@ namespace GooglePlayGames
     }
 
     // The run's sign-in, best scores and answers still to come, kept on a helper object "Play
-    // Games" made on first use: they last as long as the scene (Engine.Shutdown ends them), and
-    // its Update gives the answers on a later frame than the call.
+    // Games" made on first use: they last as long as the scene (Engine.Shutdown ends them), the
+    // best scores are read from PlayGames.json when first used, and its Update gives the answers
+    // on a later frame than the call.
     internal class PlayGamesState : MonoBehaviour
     {
         private static PlayGamesState current;
@@ -122,7 +126,25 @@ namespace GooglePlayGames
         }
 
         public bool authenticated;
-        public readonly Dictionary<string, long> bestScores = new Dictionary<string, long>();
+        private Dictionary<string, long> scores;
+        private static string FilePath => Path.Combine(Application.persistentDataPath, "PlayGames.json");
+
+        public Dictionary<string, long> bestScores
+        {
+            get
+            {
+                return scores ?? (scores = File.Exists(FilePath)
+                    ? System.Text.Json.JsonSerializer.Deserialize<Dictionary<string, long>>(File.ReadAllText(FilePath))
+                    : new Dictionary<string, long>());
+            }
+        }
+
+        public void SaveBestScores()
+        {
+            Directory.CreateDirectory(Application.persistentDataPath);
+            File.WriteAllText(FilePath, System.Text.Json.JsonSerializer.Serialize(bestScores));
+        }
+
         private readonly List<KeyValuePair<int, Action>> pending = new List<KeyValuePair<int, Action>>();
 
         public void Later(Action action)
