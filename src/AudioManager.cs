@@ -16,9 +16,16 @@ public class AudioManager : Singleton<AudioManager>
         }
 
         Singleton<Delegates>.Instance.SfxVolumeMultiplierChangedListeners += UpdateWithNewSfxVolumeMultiplier;
-        // Only the stored value is updated at start. Source volumes stay as authored until the
-        // first change event arrives.
-        sfxVolumeMultiplier = Singleton<GameManager>.Instance.SfxVolumeMultiplier();
+        // The saved multiplier is applied at start as well as on each change.
+        UpdateWithNewSfxVolumeMultiplier(Singleton<GameManager>.Instance.SfxVolumeMultiplier());
+    }
+
+    /// <summary>
+    /// A source's volume as authored, whatever the multiplier, zero included.
+    /// </summary>
+    public float OriginalVolume(AudioSource audioSource)
+    {
+        return originalVolumes[System.Array.IndexOf(audioSources, audioSource)];
     }
 
     private void OnDestroy()

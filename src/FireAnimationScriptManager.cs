@@ -352,7 +352,7 @@ public class FireAnimationScriptManager : Singleton<FireAnimationScriptManager>
         }
         else
         {
-            float percentInsideEdge = (obstacleLeftEdge - playerPos.x) / (playerHalfSize.x * 2.0f);
+            float percentInsideEdge = (obstacleLeftEdge - (playerPos.x - playerHalfSize.x)) / (playerHalfSize.x * 2.0f);
             x = obstacleLeftEdge;
             y = playerPos.y - playerHalfSize.y + playerHalfSize.y * percentInsideEdge;
         }

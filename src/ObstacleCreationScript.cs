@@ -360,9 +360,9 @@ public class ObstacleCreationScript : Singleton<ObstacleCreationScript> {
                 }
                 float overlap = UnityEngine.Random.Range(0f, maxCloudOverlapFraction); // The fraction of possible overlap that will be randomized
 
-                // Children are widened so neighbours overlap by the chosen fraction; e.g. width
-                // 30, 2 clouds, overlap 0.2 gives 18.75 each. The row then runs past the right end
-                // of the requested width.
+                // Children are widened so neighbours overlap, and spaced so the row spans exactly
+                // the requested width; e.g. width 30, 2 clouds, overlap 0.2 gives 18.75 each, the
+                // second 11.25 to the right of the first.
                 float childWidth = width/( numberClouds * (1 - overlap) );
                 float xSpawnPosition = xPosition - width/2 + childWidth/2;
                 GameObject parent = new GameObject();
@@ -373,7 +373,7 @@ public class ObstacleCreationScript : Singleton<ObstacleCreationScript> {
                 for(int i = 0; i < numberClouds; i++) {
                     GameObject childObstacle = CreateObstacleGameObject(obstacleType, xSpawnPosition, childWidth, velocity);
                     childObstacle.transform.SetParent(parent.transform, true);
-                    xSpawnPosition += childWidth;
+                    xSpawnPosition += (width - childWidth) / (numberClouds - 1);
                 }
 
                 return parent;

@@ -26,9 +26,9 @@ public class SfxVolumeSliderScript : MonoBehaviour, IPointerUpHandler
         // The preview plays on a copy, so the scaled volume is never written back to the assigned
         // source.
         duplicateAudioSource = Instantiate(audioSource.gameObject).GetComponent<AudioSource>();
-        // The base volume at a multiplier of 1. For example, a volume of 0.4 with a multiplier of
-        // 0.5 gives 0.8.
-        originalVolume = audioSource.volume / initialValue;
+        // The base volume at a multiplier of 1, as authored, so a saved multiplier of 0 still
+        // leaves a preview to scale.
+        originalVolume = Singleton<AudioManager>.Instance.OriginalVolume(audioSource);
 
     }
     

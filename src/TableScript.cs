@@ -96,10 +96,11 @@ public class TableScript : MonoBehaviour
   {
     for (int i = cellScripts.Count; i < newCount; i++) {
       GameObject currentCell;
-      // Reuses pooled cells before instantiating new ones.
+      // Reuses pooled cells before instantiating new ones, the last removed first, so rows keep
+      // their order.
       if (unusedCellScripts.Count > 0) {
-        CellScript cellScript = unusedCellScripts [0];
-        unusedCellScripts.RemoveAt (0);
+        CellScript cellScript = unusedCellScripts [unusedCellScripts.Count - 1];
+        unusedCellScripts.RemoveAt (unusedCellScripts.Count - 1);
         currentCell = cellScript.gameObject;
         currentCell.SetActive (true);
         cellScripts.Add (cellScript);

@@ -188,9 +188,12 @@ public class JobTests
         Assert.Contains("Sound Heart Break: volume 0.50", shows[3]);
         Assert.Contains("Text Team Label: \"Team Couples\"\n", shows[3]);
 
-        string next = player.Run("click Settings", "wait 0.5", "show");
+        // The saved volume holds from the start; a muted one still leaves the preview a volume to scale.
+        string next = player.Run("click Settings", "wait 0.5", "show", "slide SfxVolume 0", "click SaveSettings");
         Assert.Contains("Slider AdTimer: 1\n", next);
         Assert.Contains("Slider SfxVolume: 0.50\n", next);
+        Assert.Contains("Sound Heart Break: volume 0.50", next);
+        Assert.Contains("Sound Test Sound(Clone): volume 0.50, played 1\n", player.Run("click Settings", "wait 0.5", "slide SfxVolume 0.5", "show"));
     }
 
     [Fact]

@@ -243,9 +243,9 @@ public class RuleTests
                 float wiggleRoom = sideWidth - creation.CreateForceToCenterObstacles(0f, cloud, true)[0].transform.lossyScale.x;
 
                 // The edge-to-edge cloud (known width, centred) is wider than 20: it splits into the
-                // fewest shares, at least two, of at most 20, each widened by up to a third to overlap,
-                // set in a row of equal slots from its left end. A widened share above 20 splits again
-                // from its slot's left end, so every cloud is at most 20 wide, with the 2:1 shape.
+                // fewest shares, at least two, of at most 20, each widened by up to a third, in a row
+                // of overlapping shares that spans just that width. A widened share above 20 splits
+                // again within its own width, so every cloud is at most 20 wide, with the 2:1 shape.
                 float playerWidth = InProcess.Find("Left Player").transform.lossyScale.x;
                 float width = rightEdge - leftEdge - 2 * (playerWidth + ObstacleCreationScript.colliderSpacing + wiggleRoom);
                 Assert.InRange(width, 21f, 39f);
@@ -255,15 +255,12 @@ public class RuleTests
                     Assert.Equal(ObstacleCreationScript.OBSTACLE_PARENT_NAME, row.name);
                     Transform[] shares = Pieces(row);
                     Assert.Equal(2, shares.Length);
-                    float slot = Left(Clouds(shares[1]).First()) - Left(Clouds(shares[0]).First());
-                    Assert.InRange(slot, width / 2 - e, width / 1.5f + e);
                     Assert.Equal((leftEdge + rightEdge) / 2 - width / 2, Left(Clouds(shares[0]).First()), 3);
+                    Assert.Equal((leftEdge + rightEdge) / 2 + width / 2, Right(Clouds(shares[1]).Last()), 3);
+                    Assert.True(Right(Clouds(shares[0]).Last()) >= Left(Clouds(shares[1]).First()) - e);
                     foreach (Transform share in shares)
                     {
-                        if (share.name != ObstacleCreationScript.OBSTACLE_PARENT_NAME)
-                        {
-                            Assert.Equal(slot, share.lossyScale.x, 3);
-                        }
+                        Assert.InRange(Right(Clouds(share).Last()) - Left(Clouds(share).First()), width / 2 - e, width / 1.5f + e);
                         foreach (Transform piece in Clouds(share))
                         {
                             Assert.NotNull(piece.GetComponent<CloudObstacleScript>());
@@ -425,6 +422,16 @@ public class RuleTests
                     Assert.False(whole.onFire);
                     Game.Restart();
                 }
+
+                // The right half partly off a platform below lights its bottom edge where the
+                // platform ends, a quarter of the way up from its bottom vertex at its left edge.
+                Input.PressKey(KeyCode.RightArrow);
+                InProcess.Frames(0.1f);
+                Vector3 right = rightPlayer.transform.position;
+                Vector3 rightHalf = rightPlayer.transform.lossyScale / 2;
+                obstacle.transform.position = new Vector3(right.x - rightHalf.x / 2 + obstacle.transform.lossyScale.x / 2, right.y - 3, 0);
+                fires.StartFire(rightPlayer, obstacle, true);
+                AssertFireStartsAt(fires.rightPlayerFireAnimationScript, new Vector3(right.x - rightHalf.x / 2, right.y - rightHalf.y * 0.75f, 0));
             });
         }
 
