@@ -41,8 +41,8 @@ public class AchievementManager : MonoBehaviour
   private void UpdateWithAchievement (Achievement achievement)
   {
     if (visibleAchievements.Count < achievementPopUps.Length) {
-      // Slot chosen by current count, so slots are assumed to free in the order they were filled.
-      achievementPopUps [visibleAchievements.Count].UpdateWithAchievement (achievement);
+      // The first slot whose achievement has hidden is free; slots may free in any order.
+      System.Array.Find (achievementPopUps, popUp => !visibleAchievements.Contains (popUp.currentAchievement)).UpdateWithAchievement (achievement);
       visibleAchievements.Add (achievement);
     } else {
       extraAchievementCount++;

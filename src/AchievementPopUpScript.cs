@@ -10,7 +10,7 @@ public class AchievementPopUpScript : MonoBehaviour
 	public static Action<Achievement>  AchievementHiddenListeners;
   private bool useTimer;
   private float startTime;
-  private Achievement currentAchievement;
+  public Achievement currentAchievement { get; private set; }
   private AchievementCellScript achievementCellScript;
   private FadeCanvasGroupScript fadeCanvasGroupScript;
 

@@ -204,6 +204,7 @@ public class Ads : Singleton<Ads>
         if (bannerView != null)
         {
             bannerView.Destroy();
+            bannerView = null;
         }
 
         if (!show)
@@ -276,8 +277,10 @@ public class Ads : Singleton<Ads>
     public void HandleInterstitialFailedToLoad(object sender, AdFailedToLoadEventArgs args)
     {
         // Pushing the timer back makes the next load attempt wait TIME_BETWEEN_LOAD_ATTEMPTS
-        // seconds more, instead of retrying on every pop-up.
+        // seconds more, instead of retrying on every pop-up. Nothing was shown, so a new request
+        // is allowed again.
         timeSinceInterstitial -= TIME_BETWEEN_LOAD_ATTEMPTS;
+        interstitialUsed = true;
     }
 
     public void HandleInterstitialClosed(object sender, EventArgs args)

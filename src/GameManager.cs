@@ -363,7 +363,7 @@ public class GameManager : Singleton<GameManager>
 
 	private void UpdateHighScoreText() {
 		if (tutorialMode) {
-			scoreText.text = string.Empty;
+			highScoreText.text = string.Empty;
 			return;
 		}
 		// The high score shows only after a death in this session and when it is above zero;

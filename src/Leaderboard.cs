@@ -114,8 +114,8 @@ public class Leaderboard : MonoBehaviour
         leaderboard.LoadScores(success =>
         {
             // The local high score is left untouched unless the load succeeds and the board holds
-            // at least one score.
-            if (success && leaderboard.scores.Length > 0)
+            // a score of this player's.
+            if (success && leaderboard.localUserScore != null)
             {
                 float score = leaderboard.localUserScore.value / 10.0f;
                 Singleton<GameManager>.Instance.SaveHighScore(score, false);

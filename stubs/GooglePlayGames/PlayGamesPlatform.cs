@@ -65,13 +65,12 @@ namespace GooglePlayGames
 
         public ILeaderboard CreateLeaderboard() { return new PlayGamesLeaderboard(); }
 
-        // The board's scores become this player's best score on it, if any was ever reported.
+        // The board gives this player's best score on it, if any was ever reported.
         public void LoadScores(ILeaderboard board, Action<bool> callback)
         {
             long best;
             PlayGamesLeaderboard leaderboard = (PlayGamesLeaderboard)board;
             leaderboard.localUserScore = PlayGamesState.Current.bestScores.TryGetValue(board.id, out best) ? new PlayGamesScore { leaderboardID = board.id, value = best } : null;
-            leaderboard.scores = leaderboard.localUserScore == null ? new IScore[0] : new IScore[] { leaderboard.localUserScore };
             callback?.Invoke(true);
         }
 
@@ -99,7 +98,6 @@ namespace GooglePlayGames
         private class PlayGamesLeaderboard : ILeaderboard
         {
             public string id { get; set; }
-            public IScore[] scores { get; set; } = new IScore[0];
             public IScore localUserScore { get; set; }
             public void LoadScores(Action<bool> callback) { Instance.LoadScores(this, callback); }
         }

@@ -32,7 +32,6 @@ namespace UnityEngine
             public void LoadScores(ILeaderboard board, Action<bool> callback) { callback?.Invoke(false); }
 
             public string id { get; set; }
-            public IScore[] scores { get; } = new IScore[0];
             public IScore localUserScore { get { return null; } }
             public void LoadScores(Action<bool> callback) { callback?.Invoke(false); }
         }

@@ -28,7 +28,6 @@ namespace UnityEngine.SocialPlatforms
     public interface ILeaderboard
     {
         string id { get; set; }
-        IScore[] scores { get; }
         IScore localUserScore { get; }
         void LoadScores(Action<bool> callback);
     }
