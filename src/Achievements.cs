@@ -9,7 +9,7 @@ public static class Achievements
   /// <summary>
   /// Score fills the placeholder, so 30 gives "Survive A Broken Heart for 30 seconds".
   /// </summary>
-  static string ACHIEVEMENT_DESCRIPTIONs = "Survive A Broken Heart for {0} seconds";
+  static string ACHIEVEMENT_DESCRIPTION = "Survive A Broken Heart for {0} seconds";
   private static string[][] ACHIEVEMENT_SPRITE_PATHS
     = new string[][] {
       new string[] { ACHIEVEMENT_SPRITES_FOLDER + "/" + SEPARATED_HEARTS_FOLDER + "/" + string.Format (SEPARATED_HEARTS_IMAGE, 0), ACHIEVEMENT_SPRITES_FOLDER + "/" + SEPARATED_HEARTS_FOLDER + "/" + string.Format (SEPARATED_HEARTS_IMAGE, 1) },
@@ -61,7 +61,7 @@ public static class Achievements
     Achievement[] achievements = new Achievement[ACHIEVEMENT_TITLES.Length];
     for (int i = 0; i < achievements.Length; i++) {
       string title = ACHIEVEMENT_TITLES [i];
-      string description = string.Format (ACHIEVEMENT_DESCRIPTIONs, ACHIEVEMENT_SCORES[i]);
+      string description = string.Format (ACHIEVEMENT_DESCRIPTION, ACHIEVEMENT_SCORES[i]);
       string[] paths = ACHIEVEMENT_SPRITE_PATHS [i];
       float framesPerSecond = ACHIEVEMENT_FPS [i];
       achievements [i] = new Achievement (title, description, paths, framesPerSecond);

@@ -119,10 +119,10 @@ public class DarkCloudObstacleScript : ObstacleScript
         float xPosition = Random.Range(minXPosition, maxXPosition);
         // Assumes the cloud spans lossyScale in world units, so half the y scale is its bottom
         // edge.
-        Vector3 yPosition = new Vector3(xPosition, transform.position.y - transform.lossyScale.y / 2, depth);
+        Vector3 bottomEdgePosition = new Vector3(xPosition, transform.position.y - transform.lossyScale.y / 2, depth);
 
         // Move the lightning particle effect to the bottom edge of the cloud
-        particleSystem.transform.position = yPosition;
+        particleSystem.transform.position = bottomEdgePosition;
 
         // Make the noises and change to the angry face
         zapAudioSource.Play();

@@ -8,8 +8,8 @@ public class KeepHeightInPixelsScript : MonoBehaviour
     void Start()
     {
         // The root must be the canvas RectTransform, or the cast throws.
-        RectTransform canvaseTransform = (RectTransform)transform.root;
-        Vector2 canvasDimension = (canvaseTransform).sizeDelta;
+        RectTransform canvasTransform = (RectTransform)transform.root;
+        Vector2 canvasDimension = (canvasTransform).sizeDelta;
         RectTransform rectTransform = (RectTransform)transform;
         float currentHeightValue = rectTransform.sizeDelta.y;
         float heightValue = canvasDimension.y;

@@ -84,16 +84,16 @@ public class Leaderboard : MonoBehaviour
         {
             string teamLeaderboard = Singleton<GameManager>.Instance.CurrentTeam() == GameManager.Team.Couples ? COUPLES_LEADERBOARD_ID : SINGLES_LEADERBOARD_ID;
 
-            TimeSpan TimeSpan = Singleton<GameManager>.Instance.LeaderboardTimeSpan();
+            TimeSpan leaderboardTimeSpan = Singleton<GameManager>.Instance.LeaderboardTimeSpan();
 
             // Daily is the fallback, so any value other than Weekly or AllTime, including Size,
             // opens the daily view.
             GooglePlayGames.BasicApi.LeaderboardTimeSpan timeSpan = GooglePlayGames.BasicApi.LeaderboardTimeSpan.Daily;
-            if (TimeSpan == TimeSpan.Weekly)
+            if (leaderboardTimeSpan == TimeSpan.Weekly)
             {
                 timeSpan = GooglePlayGames.BasicApi.LeaderboardTimeSpan.Weekly;
             }
-            else if (TimeSpan == TimeSpan.AllTime)
+            else if (leaderboardTimeSpan == TimeSpan.AllTime)
             {
                 timeSpan = GooglePlayGames.BasicApi.LeaderboardTimeSpan.AllTime;
             }
