@@ -99,8 +99,8 @@ public class FireAnimationScriptManager : Singleton<FireAnimationScriptManager>
         {
             // When the heart is whole, geometry comes from the whole-heart object rather than the
             // piece that was hit.
-            playerPos = (Vector2)wholeHeartFireAnimationScript.transform.position;
-            playerScale = (Vector2)wholeHeartFireAnimationScript.transform.lossyScale;
+            playerPos = wholeHeartFireAnimationScript.transform.position;
+            playerScale = wholeHeartFireAnimationScript.transform.lossyScale;
         }
 
         var playerHalfSize = playerScale / 2.0f;
@@ -204,9 +204,9 @@ public class FireAnimationScriptManager : Singleton<FireAnimationScriptManager>
             // The left half's fire starts at its right edge, the side that joins the other half.
             // The right half below starts at its left edge.
             fireGlobalStartPoint = new Vector2(playerTransform.position.x + playerTransform.lossyScale.x / 2.0f, playerTransform.position.y);
-            fireLocalStartPoint = (Vector2)leftPlayerFireAnimationScript.transform.InverseTransformPoint(fireGlobalStartPoint);
+            fireLocalStartPoint = leftPlayerFireAnimationScript.transform.InverseTransformPoint(fireGlobalStartPoint);
             fireGlobalEndPoint = FireGlobalEndPoint(playerTransform);
-            fireLocalEndPoint = (Vector2)leftPlayerFireAnimationScript.transform.InverseTransformPoint(fireGlobalEndPoint);
+            fireLocalEndPoint = leftPlayerFireAnimationScript.transform.InverseTransformPoint(fireGlobalEndPoint);
             leftPlayerFireAnimationScript.StartFire(fireLocalStartPoint, fireLocalEndPoint, originalStartTime, secondFire: !secondFire);
         }
 
@@ -214,9 +214,9 @@ public class FireAnimationScriptManager : Singleton<FireAnimationScriptManager>
         {
             var playerTransform = rightPlayerFireAnimationScript.transform;
             fireGlobalStartPoint = new Vector2(playerTransform.position.x - playerTransform.lossyScale.x / 2.0f, playerTransform.position.y);
-            fireLocalStartPoint = (Vector2)rightPlayerFireAnimationScript.transform.InverseTransformPoint(fireGlobalStartPoint);
+            fireLocalStartPoint = rightPlayerFireAnimationScript.transform.InverseTransformPoint(fireGlobalStartPoint);
             fireGlobalEndPoint = FireGlobalEndPoint(playerTransform);
-            fireLocalEndPoint = (Vector2)rightPlayerFireAnimationScript.transform.InverseTransformPoint(fireGlobalEndPoint);
+            fireLocalEndPoint = rightPlayerFireAnimationScript.transform.InverseTransformPoint(fireGlobalEndPoint);
             rightPlayerFireAnimationScript.StartFire(fireLocalStartPoint, fireLocalEndPoint, originalStartTime, secondFire: !secondFire);
         }
     }

@@ -9,10 +9,8 @@ public class KeepHeightInPixelsScript : MonoBehaviour
     {
         // The root must be the canvas RectTransform, or the cast throws.
         RectTransform canvasTransform = (RectTransform)transform.root;
-        Vector2 canvasDimension = (canvasTransform).sizeDelta;
+        Vector2 canvasDimension = canvasTransform.sizeDelta;
         RectTransform rectTransform = (RectTransform)transform;
-        float currentHeightValue = rectTransform.sizeDelta.y;
-        float heightValue = canvasDimension.y;
 
         // Canvas units per screen pixel, which makes the stored height a pixel height. A 1920-unit
         // canvas on a 960-pixel screen gives a ratio of 2, so 100 becomes 200 units.

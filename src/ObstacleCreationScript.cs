@@ -131,9 +131,7 @@ public class ObstacleCreationScript : Singleton<ObstacleCreationScript> {
     /// below rests on it.
     /// </summary>
     public float obstacleTravelDistanceToPlayer() {
-        float playerHeight = players[0].transform.lossyScale.y;
-        float returnValue = players[0].transform.position.y - playerHeight/2 - obstacleGenerationEdge;
-        return returnValue;
+        return players[0].transform.position.y - playerHeight/2 - obstacleGenerationEdge;
     }
 
     /// <summary>
@@ -168,7 +166,6 @@ public class ObstacleCreationScript : Singleton<ObstacleCreationScript> {
             // Default to fire
             obstacleHeight = firePrefab.transform.lossyScale.y;
         }
-        float playerHeight = players[0].transform.lossyScale.y;
         float distanceToTravel = playerHeight + obstacleHeight;
         return distanceToTravel / obstacleVelocity;
     }
@@ -343,8 +340,6 @@ public class ObstacleCreationScript : Singleton<ObstacleCreationScript> {
     }
 
     private GameObject CreateObstacleGameObject (ObstacleGeneratorScript.ObstacleType obstacleType, float xPosition, float width, float velocity) {
-        // Read on every call, but nothing below uses it.
-        bool isDarkEnvironment = GameManager.Instance.fractionOfMaxSpeed < 1.0f;
         GameObject obstaclePrefab;
         float height;
         float depth;

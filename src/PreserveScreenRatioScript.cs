@@ -18,7 +18,6 @@ public class PreserveScreenRatioScript : MonoBehaviour
         // The root must carry a CanvasScaler. Sizes are authored against its reference resolution.
         Vector2 referenceResolution = rootCanvasScaler.referenceResolution;
         Vector2 sizeDelta = rectTransform.sizeDelta;
-        Vector2 rootSizeDelta = rootTransform.sizeDelta;
         
         if (preserveWidth)
         {

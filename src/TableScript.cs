@@ -105,7 +105,7 @@ public class TableScript : MonoBehaviour
         currentCell.SetActive (true);
         cellScripts.Add (cellScript);
       } else {
-        currentCell = (GameObject)Instantiate (currentCellPrefab);
+        currentCell = Instantiate (currentCellPrefab);
         cellScripts.Add (currentCell.GetComponent<CellScript> ());
       }
       // Passing false keeps the prefab's local layout instead of its world position.
