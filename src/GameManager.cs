@@ -279,7 +279,7 @@ public class GameManager : Singleton<GameManager>
 		playersTouchingCenter++;
 		// Plays only when the second player arrives; the counts rely on every hit being matched by
 		// a leave.
-		if (playersTouchingCenter == 2 && !gameover) {
+		if (playersTouchingCenter == PLAYER_COUNT && !gameover) {
 			heartHealAudioSource.Play ();
 		}
 		UpdateWholeHeart ();

@@ -49,7 +49,7 @@ public class ObstacleScript : MonoBehaviour
             GameObject objectToDestroy = null;
 
             // Determine if the obstacle is a child of the PARENT object from a powerup
-            if (gameObject.transform.parent != null && gameObject.transform.parent.gameObject.name == "Obstacle Parent")
+            if (gameObject.transform.parent != null && gameObject.transform.parent.gameObject.name == ObstacleCreationScript.OBSTACLE_PARENT_NAME)
             {
                 // If this is the first child of the PARENT, destroy the PARENT
                 if (gameObject.transform.GetSiblingIndex() == 0)
