@@ -16,7 +16,7 @@ public class GameIsPossibleTestScript : MonoBehaviour {
     enum TestingStage
     {
         /// <summary>
-        /// Ordered as the existing comment describes: reach centre, time the edge run, time the
+        /// Ordered as the comment above describes: reach centre, time the edge run, time the
         /// return, then the two obstacle checks.
         /// </summary>
         WAITING_TO_HIT_CENTER,
